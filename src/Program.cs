@@ -1,0 +1,17 @@
+using System;
+using System.Windows.Forms;
+
+namespace commandPractice1
+{
+    static class Program
+    {
+        /// <summary>アプリケーションのメイン エントリ ポイントです。</summary>
+        [STAThread]
+        static void Main()
+        {
+            Application.EnableVisualStyles();
+            Application.SetCompatibleTextRenderingDefault(false);
+            Application.Run(new cmdPractice());
+        }
+    }
+}
