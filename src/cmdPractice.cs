@@ -226,10 +226,10 @@ namespace commandPractice1
                 // prompt is printed.
                 if (cmdBuf.Length > 1)//文字列が"\r"でなければ
                 {
+                    writeLog(cmdBuf);
                     print("\r\n");
                     // History keeps the text as typed, before abbreviations are expanded.
                     cmdHistory.Add(cmdBuf);
-                    writeLog(cmdBuf);
                     // Mode changes and exits are handled first. Only input that changes no prompt
                     // is looked up as a reply file.
                     if (!chmod(cmdBuf))
