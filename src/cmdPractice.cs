@@ -907,11 +907,16 @@ namespace commandPractice1
         {
             // A word starting with a digit, or with an uppercase letter while not_care_upper is
             // on, becomes "[value]", so one reply file serves any argument. Example: "interface
-            // FastEthernet0/1" becomes "interface [value]".
+            // FastEthernet0/1" becomes "interface [value]". An empty word, from a leading or
+            // doubled space, is left as it is.
             string[] words = command.Split(' ');
             int i;
             for (int j = 0; j < words.Length; j++)
             {
+                if (words[j].Length == 0)
+                {
+                    continue;
+                }
                 if (int.TryParse(words[j].Substring(0, 1), out i))
                 {
                     words[j] = "[value]";

@@ -49,6 +49,8 @@ namespace commandPractice1.Tests
             Assert.Contains("line protocol is up", form.Run("show interfaces FastEthernet0/1"));
             Assert.Contains("% Incomplete command.", form.Run("show ip"));
             Assert.Contains("foo_bar.txtが見つかりません", form.Run("foo bar"));
+            // A leading space gives an empty first word, which is left as it is.
+            Assert.Contains("(ファイル:_foo.txtが見つかりません", form.Run(" foo"));
             Assert.Equal("\r\n\r\nSwitch>▮", form.Run("description uplink"));
             Assert.Equal("\r\nSwitch>▮", form.Run("x"));
             EnterConfig();
