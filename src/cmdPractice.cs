@@ -330,8 +330,9 @@ namespace commandPractice1
             }
             else if (e.KeyData == Keys.Down)
             {
-                // Down stops at the newest entry and does not return to an empty line.
-                if (cmdHistoryPosition < cmdHistory.Count - 1)
+                // Down works only while browsing, stops at the newest entry and does not return
+                // to an empty line.
+                if (cmdHistoryPosition != -1 && cmdHistoryPosition < cmdHistory.Count - 1)
                 {
                     clearCursor();
                     cmdHistoryPosition++;
