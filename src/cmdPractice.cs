@@ -882,7 +882,7 @@ namespace commandPractice1
             System.DateTime dt = System.DateTime.Now;
             // The file is named from local time to the second. StreamWriter creates or overwrites
             // it, and writes may stay buffered until Close in FormClosing.
-            string nameAdder = dt.ToString("yyyyMMddhhmmss");
+            string nameAdder = dt.ToString("yyyyMMddHHmmss");
             writer =
                 new StreamWriter(execPath + "log_" + nameAdder +".txt");
         }
