@@ -174,7 +174,7 @@ namespace commandPractice1
         /// These flags are strings compared literally. Logging needs exactly "true", and error
         /// messages are off only for exactly "false".
         /// </summary>
-        private string enable_password = "false";
+        private string require_enable_password = "false";
         private string logging = "false";
         private string error_message = "false";
         private ArrayList no_error_coms = new ArrayList();
@@ -576,7 +576,7 @@ namespace commandPractice1
                                 ap.newPrompt = textLine.Substring(equalPosition + 1);
                                 changePrompts.Add(ap);
                             }
-                            else if (enable_password=="true" && textLine.IndexOf("change_prompt_password:") == 0)
+                            else if (require_enable_password=="true" && textLine.IndexOf("change_prompt_password:") == 0)
                             {//特権モードでの（コンフィガレーションやＩＦモードなどへの）プロンプト設定
                                 int fromPosition = textLine.IndexOf("(");
                                 int toPosition = textLine.IndexOf(")");
@@ -602,7 +602,7 @@ namespace commandPractice1
                             else if (textLine.IndexOf("require_enable_password") == 0)//見ればわかる
                             {
                                 int position = textLine.IndexOf(":");
-                                enable_password = textLine.Substring(position + 1, textLine.Length - position - 1);
+                                require_enable_password = textLine.Substring(position + 1, textLine.Length - position - 1);
                             }
                             else if (textLine.IndexOf("logging") == 0)//見ればわかる
                             {
