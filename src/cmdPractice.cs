@@ -670,54 +670,51 @@ namespace commandPractice1
             }
             FileName inputFileName = new FileName(cmd);
 
-            // This refers to allFiles itself; no copy is made.
-            Files allFilesCopy = allFiles;
-
             //ループでファイル名一覧のそれぞれの文字列配列を参照し、
             //cmdの文字列配列のindex番目文字列と比較して、
             //一文字目が一致するファイル名が見つかったらそのファイル名を含む
             //cmdと同じ数のindexを持つ文字列配列のifnameを返す
-            int fileTotalNum = allFilesCopy.count();
+            int fileTotalNum = allFiles.count();
             int cmdWordNum = inputFileName.numOfWords();
             for (int i = 0; i < fileTotalNum; i++)
             {
-                int fileWordNum = allFilesCopy.getName(i).numOfWords();
+                int fileWordNum = allFiles.getName(i).numOfWords();
                 // Only files with at least as many words as the input are compared, which keeps
                 // getWord in range.
                 if (cmdWordNum <= fileWordNum)
                 {
                     for (int index = 0; index < cmdWordNum; index++)
                     {
-                        string t1 = inputFileName.getWord(index);
-                        string t2 = allFilesCopy.getWord(i, index);
+                        string typedWord = inputFileName.getWord(index);
+                        string fileWord = allFiles.getWord(i, index);
                         // Each typed word must be a prefix of the file's word. A typed word
                         // starting with a digit also matches "[value]".
-                        if (t2.IndexOf(t1) == 0 || (beginDigit(t1) && t2.Equals("[value]")))
+                        if (fileWord.IndexOf(typedWord) == 0 || (beginDigit(typedWord) && fileWord.Equals("[value]")))
                         {
-                            //t1の文字列がfileNameのcmd.numOfWord()番目の文字列と合致するかを調べる処理
+                            //typedWordの文字列がfileNameのcmd.numOfWord()番目の文字列と合致するかを調べる処理
                             if (index + 1 == cmdWordNum)//最後の文字列まで調べたら次のループでfileName作成に移る
                             {
-                                FileName tmp = allFilesCopy.getName(i);
-                                string r = "";
+                                FileName matchedFile = allFiles.getName(i);
+                                string completedCommand = "";
                                 for (int j = 0; j < cmdWordNum; j++)
                                 {
-                                    r += tmp.getWord(j);
+                                    completedCommand += matchedFile.getWord(j);
                                     // A space follows every word except the file's last, so a
                                     // match shorter than the file name ends in a space, removed
                                     // below.
-                                    if (j < tmp.numOfWords() - 1)
+                                    if (j < matchedFile.numOfWords() - 1)
                                     {
-                                        r += " ";
+                                        completedCommand += " ";
                                     }
                                 }
                                 //末尾に空白があればトル
-                                if (r.LastIndexOf(" ") == r.Length - 1)
+                                if (completedCommand.LastIndexOf(" ") == completedCommand.Length - 1)
                                 {
-                                    r = r.Substring(0, r.Length - 1);
+                                    completedCommand = completedCommand.Substring(0, completedCommand.Length - 1);
                                 }
                                 // Example: "sh ip" against show_ip_route gives "show ip". The
                                 // first match in allFiles order wins.
-                                return r;
+                                return completedCommand;
                             }
                         }
                         else//一致しなかった場合、ここに来る
