@@ -268,8 +268,8 @@ namespace commandPractice1
                 // not substituted.
                 if (tabbedCmd.Length > 0)
                 {
-                    print(tabbedCommand(cmdBuf) + cursor);
-                    cmdBuf += tabbedCommand(cmdBuf);
+                    print(tabbedCmd + cursor);
+                    cmdBuf += tabbedCmd;
                 }
                 tabbed = false;
             }
