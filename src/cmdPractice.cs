@@ -383,7 +383,7 @@ namespace commandPractice1
 
             try
             {
-                string backUpCommand = replaceSpecialChar(command);
+                string fileNamePrefix = replaceSpecialChar(command);
                 string dirPath =
                     Path.GetDirectoryName(
                     System.Reflection.Assembly.GetExecutingAssembly().Location)
@@ -397,21 +397,21 @@ namespace commandPractice1
 
                     // The first file in GetFiles order that starts with the typed text decides the
                     // completion.
-                    if (Path.GetFileName(files[i]).IndexOf(backUpCommand) == 0)
+                    if (Path.GetFileName(files[i]).IndexOf(fileNamePrefix) == 0)
                     {
                         // The tail runs to the next "_" plus a space when more words follow;
                         // otherwise it runs up to the first "." in the file name.
-                        int indexOfUnderBar = cmd.IndexOf("_", backUpCommand.Length);
+                        int indexOfUnderBar = cmd.IndexOf("_", fileNamePrefix.Length);
                         int indexOfDot = cmd.IndexOf(".");
                         string tmp;
                         if (indexOfUnderBar == -1)
                         {
-                            tmp = cmd.Substring(backUpCommand.Length, indexOfDot - backUpCommand.Length);
+                            tmp = cmd.Substring(fileNamePrefix.Length, indexOfDot - fileNamePrefix.Length);
                         }
                         else
                         {
                             tmp = cmd.Substring(
-                                backUpCommand.Length, indexOfUnderBar - backUpCommand.Length)
+                                fileNamePrefix.Length, indexOfUnderBar - fileNamePrefix.Length)
                                 + " ";
                         }
                         tmp = replaceSpecialCharUndo(tmp);
@@ -1056,26 +1056,26 @@ namespace commandPractice1
             cmd = removeDo(cmd);
             //コマンド名を補完する
             cmd = complete(cmd);
-            string backUpCommand = convertDontCare(cmd);
+            string wildcardedCommand = convertDontCare(cmd);
 
-            string backupPath = "commands\\"
+            string replyPath = "commands\\"
                 + replaceSpecialChar(cmd) + ".txt";
-            string wildCardedBackUpPath = "commands\\"
-                + replaceSpecialChar(backUpCommand) + ".txt";
+            string wildcardedReplyPath = "commands\\"
+                + replaceSpecialChar(wildcardedCommand) + ".txt";
 
             myMissions.checkCommand(cmd);
 
             // Lookup order: the exact file, then the wildcarded file, then a partial name match
             // giving "% Incomplete command.", otherwise the missing-file message.
-            if (!printFile(backupPath))//もし*cmd*ファイルがなかったら
+            if (!printFile(replyPath))//もし*cmd*ファイルがなかったら
             {
-                if (!printFile(wildCardedBackUpPath))
+                if (!printFile(wildcardedReplyPath))
                 {
-                    if (fileExistCheck(replaceSpecialChar(backUpCommand)))
+                    if (fileExistCheck(replaceSpecialChar(wildcardedCommand)))
                     {
                         for (int i = 0; i < no_error_coms.Count; i++)
                         {
-                            if (backUpCommand.IndexOf((string)no_error_coms[i]) == 0)
+                            if (wildcardedCommand.IndexOf((string)no_error_coms[i]) == 0)
                             {
                                 return;
                             }
