@@ -390,27 +390,27 @@ namespace commandPractice1
                     + "\\commands\\";
 
                 string[] files = System.IO.Directory.GetFiles(dirPath);
-                string cmd = "";
+                string fileName = "";
                 for (int i = 0; i < files.Length; i++)
                 {
-                    cmd = Path.GetFileName(files[i]);
+                    fileName = Path.GetFileName(files[i]);
 
                     // The first file in GetFiles order that starts with the typed text decides the
                     // completion.
-                    if (Path.GetFileName(files[i]).IndexOf(fileNamePrefix) == 0)
+                    if (fileName.IndexOf(fileNamePrefix) == 0)
                     {
                         // The tail runs to the next "_" plus a space when more words follow;
                         // otherwise it runs up to the first "." in the file name.
-                        int indexOfUnderBar = cmd.IndexOf("_", fileNamePrefix.Length);
-                        int indexOfDot = cmd.IndexOf(".");
+                        int indexOfUnderBar = fileName.IndexOf("_", fileNamePrefix.Length);
+                        int indexOfDot = fileName.IndexOf(".");
                         string tmp;
                         if (indexOfUnderBar == -1)
                         {
-                            tmp = cmd.Substring(fileNamePrefix.Length, indexOfDot - fileNamePrefix.Length);
+                            tmp = fileName.Substring(fileNamePrefix.Length, indexOfDot - fileNamePrefix.Length);
                         }
                         else
                         {
-                            tmp = cmd.Substring(
+                            tmp = fileName.Substring(
                                 fileNamePrefix.Length, indexOfUnderBar - fileNamePrefix.Length)
                                 + " ";
                         }
@@ -759,11 +759,11 @@ namespace commandPractice1
 
             // Every file in the folder is added regardless of extension.
             string[] files = System.IO.Directory.GetFiles(path);
-            string cmd = "";
+            string fileName = "";
             for (int i = 0; i < files.Length; i++)
             {
-                cmd = Path.GetFileName(files[i]);
-                allFiles.addName(cmd);
+                fileName = Path.GetFileName(files[i]);
+                allFiles.addName(fileName);
             }
         }
 
@@ -994,13 +994,13 @@ namespace commandPractice1
                 + "\\commands\\";
             
             string[] files = System.IO.Directory.GetFiles(dirPath);
-            string cmd = "";
+            string fileName = "";
             for (int i = 0; i < files.Length; i++)
             {
-                cmd = Path.GetFileName(files[i]);
+                fileName = Path.GetFileName(files[i]);
                 // A match anywhere in a file name counts, not only at the start. This tells an
                 // unfinished command from an unknown one.
-                if (Path.GetFileName(files[i]).IndexOf(fileNamePart) != -1)
+                if (fileName.IndexOf(fileNamePart) != -1)
                 {
                     return true;
                 }
