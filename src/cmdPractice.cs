@@ -41,14 +41,13 @@ namespace commandPractice1
 
             public string getWord(int fileNum, int wordNum)
             {
-                return ((FileName)files[fileNum]).fileName[wordNum];
+                return ((FileName)files[fileNum]).words[wordNum];
             }
 
             /// <summary>files内に新たにfileNameのFileNameを追加します</summary>
             public void addName(string fileName)
             {
-                FileName tmp = new FileName(fileName);
-                files.Add(tmp);
+                files.Add(new FileName(fileName));
             }
 
             /// <summary>files内に新たにfnのFileNameを追加します</summary>
@@ -66,18 +65,17 @@ namespace commandPractice1
                 {
                     tmpFiles.Add(files[i]);
                 }
-                Files tmp2 = new Files();
-                tmp2.files = tmpFiles;
+                Files copy = new Files();
+                copy.files = tmpFiles;
 
-                return tmp2;
+                return copy;
             }
 
             public ArrayList files = new ArrayList();
 
-            public void remove(int y)
+            public void remove(int index)
             {
-                FileName tmp = (FileName)files[y];
-                files.Remove(tmp);
+                files.Remove(files[index]);
             }
 
             /// <summary>files内に格納されている数を返します</summary>
@@ -100,36 +98,36 @@ namespace commandPractice1
             {
 
                 //末尾に".txt"があれば削除する
-                int postn = fName.IndexOf(".txt");
-                if (postn != -1)
+                int position = fName.IndexOf(".txt");
+                if (position != -1)
                 {
-                    fName = fName.Substring(0, postn);
+                    fName = fName.Substring(0, position);
                 }
                 if (fName.IndexOf(' ') != -1)
                 {
-                    fileName
+                    words
                         = fName.Split(' ');
                 }
                 else
                 {
-                    fileName
+                    words
                         = fName.Split('_');
                 }
             }
 
 
-            public string[] fileName;
+            public string[] words;
 
             /// <summary>文字列配列のindex番目の文字列を返します</summary>
             public string getWord(int index)
             {
-                return fileName[index];
+                return words[index];
             }
 
             /// <summary>要素数を返します</summary>
             public int numOfWords()
             {
-                return fileName.Length;
+                return words.Length;
             }
 
             /// <summary>"ファイル名" + ".txt" で返す</summary>
@@ -137,10 +135,10 @@ namespace commandPractice1
             {
                 // Example: show, ip gives "show_ip.txt".
                 string tmp = "";
-                for (int i = 0; i < fileName.Length; i++)
+                for (int i = 0; i < words.Length; i++)
                 {
-                    tmp += fileName[i];
-                    if (i != fileName.Length - 1)
+                    tmp += words[i];
+                    if (i != words.Length - 1)
                     {
                         tmp += "_";
                     }
