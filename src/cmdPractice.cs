@@ -161,7 +161,7 @@ namespace commandPractice1
         public ArrayList cmdHistory = new ArrayList();
         /// <summary>上下カーソルでのコマンドの履歴の位置を格納します</summary>
         public int cmdHistoryPosition = -1;
-        /// <summary>cmdBufのコピーです</summary>
+        /// <summary>settings.iniのexit_commandの一覧です</summary>
         public ArrayList exitCommands = new ArrayList();
 
         //settings.iniから読み取った値を格納
