@@ -7,7 +7,7 @@ using Xunit;
 namespace commandPractice1.Tests
 {
     /// <summary>One window a test, on the shipped ini/ and commands/ data.</summary>
-    public class JobTests : IDisposable
+    public class CmdPracticeTests : IDisposable
     {
         readonly PracticeForm form = new PracticeForm();
 
