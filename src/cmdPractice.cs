@@ -487,9 +487,9 @@ namespace commandPractice1
         /// <summary>指定したファイルの内容を画面に表示します</summary>
         private bool printFile(string fileName)
         {
-            string executablePath = Path.GetDirectoryName(
+            string filePath = Path.GetDirectoryName(
                 System.Reflection.Assembly.GetExecutingAssembly().Location);
-            executablePath += "\\" + fileName;
+            filePath += "\\" + fileName;
             string textLine = "";
             string printingLine = "";
 
@@ -497,7 +497,7 @@ namespace commandPractice1
             {
                 // Reply files are read as UTF-8, while settings.ini is read as Shift_JIS.
                 using (StreamReader reader =
-                    new System.IO.StreamReader(executablePath, System.Text.Encoding.GetEncoding("utf-8")))//ファイルを開く
+                    new System.IO.StreamReader(filePath, System.Text.Encoding.GetEncoding("utf-8")))//ファイルを開く
                 {
                     while ((textLine = reader.ReadLine()) != null)
                     {
@@ -530,15 +530,15 @@ namespace commandPractice1
         /// <summary>設定ファイルを読み込みます</summary>
         private void loadIni()
         {
-            string executablePath = Path.GetDirectoryName(
+            string filePath = Path.GetDirectoryName(
                 System.Reflection.Assembly.GetExecutingAssembly().Location);
-            executablePath += "\\ini\\settings.ini";
+            filePath += "\\ini\\settings.ini";
             string textLine;
 
             try
             {
                 using (StreamReader reader =
-                new System.IO.StreamReader(executablePath, System.Text.Encoding.GetEncoding("Shift_JIS")))
+                new System.IO.StreamReader(filePath, System.Text.Encoding.GetEncoding("Shift_JIS")))
                 {
                     // Each key is matched at the start of the line, and its value is everything
                     // after the first ":". Settings that are absent keep their defaults.

@@ -13,13 +13,13 @@ namespace commandPractice1
         /// <summary>ini\missions.txtを読み込みます。一行がひとつのミッションです</summary>
         public missions()
         {
-            string executablePath = Path.GetDirectoryName(
+            string filePath = Path.GetDirectoryName(
                 System.Reflection.Assembly.GetExecutingAssembly().Location);
-            executablePath += "\\ini\\missions.txt";
+            filePath += "\\ini\\missions.txt";
 
             try
             {
-                foreach (string textLine in File.ReadAllLines(executablePath, System.Text.Encoding.GetEncoding("utf-8")))
+                foreach (string textLine in File.ReadAllLines(filePath, System.Text.Encoding.GetEncoding("utf-8")))
                 {
                     // Empty lines and lines starting with "//" are not missions.
                     if (textLine.Length > 0 && textLine.IndexOf("//") != 0)
